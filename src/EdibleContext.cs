@@ -185,9 +185,9 @@ public class EdibleContext : Context {
 	{
 		bool shouldEat = true;
 		if(targetAvatar.eating) return false;
-		bites++;
 		if(eatThis)
 		{
+			bites++;
 			if(bites >= maxBites)
 			{
 				// NEXT EDIBLE

@@ -10,7 +10,7 @@ public class InitializationMessage : MonoBehaviour {
 	
 	public bbInitializationEvent initialization = bbInitializationEvent.Start;
 
-	public static void Add(GameObject argGameObject, bbInitializationEvent argInitialization, bbMessageDelivery argDelivery, string argMessage) {InitializationMessage.Add(argGameObject, argInitialization, argDelivery, argMessage, null);}
+	public static void Add(GameObject argGameObject, bbInitializationEvent argInitialization, bbMessageDelivery argDelivery, string argMessage) {InitializationMessage.Add(argGameObject, argInitialization, argDelivery, argMessage, "");}
 	public static void Add(
 			GameObject					argGameObject,
 			bbInitializationEvent	argInitialization,

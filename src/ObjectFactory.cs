@@ -265,6 +265,9 @@ public class ObjectFactory : MonoBehaviour {
 		if(timedRecyclers != null && timedRecyclers.ContainsKey(recycleObject)) {
 			timedRecyclers.Remove(recycleObject);
 		}
+		ObjectFactoryInstance instance = recycleObject.GetComponent<ObjectFactoryInstance>();
+		if(instance != null && instance.prototype != null && instance.prototype.recycleMessage != string.Empty)
+			recycleObject.BroadcastMessage(instance.prototype.recycleMessage);
 		// OnRecycle runs first; an ObjectFactoryInstance reparents to its container there, so the
 		// localPosition reset applies under the container.
 		recycleObject.BroadcastMessage("OnRecycle", SendMessageOptions.DontRequireReceiver);

@@ -321,7 +321,7 @@ public class Sekko : Enemy {
 		if (avatar != Zennevo.Instance)
 			return;
 		
-		float direction = Mathf.Sign(transform.position.x - avatar.transform.position.x);
+		float direction = Mathf.Sign(avatar.transform.position.x - transform.position.x);
 		Vector3 scale = sprite.scale;
 		if (direction < 0)
 			scale.x = Mathf.Abs(scale.x);

@@ -514,8 +514,7 @@ public class Zennevo : MonoBehaviour {
 		
 		InputInit();
 		
-		// This checks the "controls" key, while the bindings are saved under "GameControls".
-		if (!PlayerPrefs.HasKey("controls") || PlayerPrefs.GetString("controls") == string.Empty)
+		if (!PlayerPrefs.HasKey("GameControls") || PlayerPrefs.GetString("GameControls") == string.Empty)
 		{
 			InputSerialize();
 		}
@@ -1644,7 +1643,7 @@ public class Zennevo : MonoBehaviour {
 			// Enemies behind an Obstacle-layer collider cannot be webbed.
 			if (! Physics.Linecast(transform.position,e.transform.position,1 << LayerMask.NameToLayer("Obstacle")))
 			{
-				success = success || e.WebStun();
+				success = e.WebStun() || success;
 			}
 		}
 		return success;

@@ -12,6 +12,7 @@ public enum bbMessageDelivery {
 	BroadcastMessage,
 	SendMessage,
 	SendMessageUpwards,
+	None
 }
 
 public class bbGameObjectUtility {

@@ -422,7 +422,7 @@ public static class bbGeometryUtility {
             return 0;
         if (argVector.z != 0) {
                 // Negative atan2 results are shifted by 360 so the angle falls in 0..360.
-                return argVector.y > 0 ? Mathf.Atan2(argVector.y, argVector.z) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.y, argVector.z) * Mathf.Rad2Deg;
+                return argVector.y >= 0 ? Mathf.Atan2(argVector.y, argVector.z) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.y, argVector.z) * Mathf.Rad2Deg;
         }
         return argVector.y > 0 ? 90f : 270f;
     }
@@ -434,7 +434,7 @@ public static class bbGeometryUtility {
         if (argVector.x == 0 && argVector.z == 0)
             return 0;
         if (argVector.z != 0) {
-            return argVector.x > 0 ? Mathf.Atan2(argVector.x, argVector.z) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.x, argVector.z) * Mathf.Rad2Deg;
+            return argVector.x >= 0 ? Mathf.Atan2(argVector.x, argVector.z) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.x, argVector.z) * Mathf.Rad2Deg;
         }
         return argVector.x > 0 ? 90f : 270f;
     }
@@ -446,8 +446,6 @@ public static class bbGeometryUtility {
         if (argVector.x == 0 && argVector.y == 0)
             return 0;
         if (argVector.y != 0) {
-            // Unlike the X and Y versions, x equal to 0 uses the unshifted branch here, which
-            // still gives 0 or 180.
             return argVector.x >= 0 ? Mathf.Atan2(argVector.x, argVector.y) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.x, argVector.y) * Mathf.Rad2Deg;
         }
         return argVector.x > 0 ? 90f : 270f;

@@ -1,0 +1,5 @@
+public enum bbInitializationEvent {
+	Awake,
+	Start,
+	OnEnable
+}

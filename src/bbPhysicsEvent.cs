@@ -1,0 +1,10 @@
+public enum bbPhysicsEvent {
+	OnTriggerEnter,
+	OnTriggerStay,
+	OnTriggerExit,
+	OnCollisionEnter,
+	OnCollisionStay,
+	OnCollisionExit,
+	OnControllerColliderHit,
+	OnJointBreak
+}
