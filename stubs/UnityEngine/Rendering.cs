@@ -66,7 +66,7 @@ namespace UnityEngine
 		public Vector3[] normals { get { return Copy(norms); } }
 		public Vector2[] uv { get { return Copy(uvs); } set { uvs = Copy(value); } }
 		public Color[] colors { set { cols = Copy(value); } }
-		public Vector4[] tangents { set { tans = Copy(value); } }
+		public Vector4[] tangents { get { return Copy(tans); } set { tans = Copy(value); } }
 		public int[] triangles { get { return Copy(tris); } set { tris = Copy(value); } }
 
 		public void Clear()
