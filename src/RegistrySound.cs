@@ -21,7 +21,7 @@ public class RegistrySound
 	/// <summary>
 	/// Sits on each played source and keeps its own volume and fade.
 	/// </summary>
-	public class Voice : MonoBehaviour
+	class Voice : MonoBehaviour
 	{
 		internal RegistrySound sound;
 		internal AudioSource source;

@@ -25,7 +25,6 @@ public class PathAgentComponent : MonoBehaviour
 public abstract class PathSteeringAgentBase : MonoBehaviour
 {
 	public float m_maxSpeed = 1;
-	public float m_arrivalDistance = 0.01f;
 
 	bool active;
 	GameObject goalObject;
@@ -73,7 +72,7 @@ public abstract class PathSteeringAgentBase : MonoBehaviour
 		float distance = Vector3.Distance(position, goal);
 		float step = m_maxSpeed * Time.deltaTime;
 		Rigidbody body = Body;
-		if (distance <= m_arrivalDistance || distance <= step)
+		if (distance <= 0.01f || distance <= step)
 		{
 			transform.position = goal;
 			Stop();

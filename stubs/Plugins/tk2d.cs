@@ -21,14 +21,14 @@ public class tk2dSpriteAnimationClip
 	public int frameCount = 1;
 	public bool loop = true;
 
-	public float Length { get { return fps > 0 ? frameCount / fps : 0; } }
+	internal float Length { get { return fps > 0 ? frameCount / fps : 0; } }
 }
 
 public class tk2dSpriteAnimation : MonoBehaviour
 {
 	public tk2dSpriteAnimationClip[] clips = new tk2dSpriteAnimationClip[0];
 
-	public int GetClipIdByName(string name)
+	internal int GetClipIdByName(string name)
 	{
 		for (int i = 0; i < clips.Length; i++)
 			if (clips[i] != null && clips[i].name == name)
@@ -94,7 +94,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 		int id = library != null && name != null ? library.GetClipIdByName(name) : -1;
 		if (id >= 0)
 			clipId = id;
-		CurrentFrame = CurrentFrame;
+		clipTime = Mathf.Clamp(clipTime, 0, MaxFrames > 0 ? MaxFrames - 1 : 0);
 	}
 
 	void Update()

@@ -16,13 +16,8 @@ namespace UnityEngine
 		public int cullingMask { get; set; } = -1;
 		public Matrix4x4 projectionMatrix { get; set; }
 
-		float aspectSet;
-		// Pixel size of the viewport over the screen, unless set.
-		public float aspect
-		{
-			get { return aspectSet > 0 ? aspectSet : Screen.width * rect.width / (Screen.height * rect.height); }
-			set { aspectSet = value; }
-		}
+		// Pixel size of the viewport over the screen.
+		public float aspect { get { return Screen.width * rect.width / (Screen.height * rect.height); } }
 
 		public static Camera main { get { return Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); } }
 		public static Camera mainCamera { get { return main; } }
@@ -44,10 +39,10 @@ namespace UnityEngine
 			foreach (Camera c in cams)
 			{
 				if (c == null || !c.enabled) continue;
-				GameObject go = c.gameObject;
-				go.SendMessage("OnPreCull", SendMessageOptions.DontRequireReceiver);
-				go.SendMessage("OnPreRender", SendMessageOptions.DontRequireReceiver);
-				go.SendMessage("OnPostRender", SendMessageOptions.DontRequireReceiver);
+				// Only the camera object's enabled scripts get these.
+				foreach (string m in new[] { "OnPreCull", "OnPreRender", "OnPostRender" })
+					foreach (Component s in c.go.comps.ToArray())
+						if (s is MonoBehaviour mb && mb.isOn) PlayerLoop.Call(mb, m);
 			}
 		}
 	}

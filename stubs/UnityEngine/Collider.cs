@@ -3,13 +3,12 @@ namespace UnityEngine
 {
 	public struct Bounds
 	{
-		public Vector3 center { get; set; }
-		public Vector3 extents { get; set; }
-		public Bounds(Vector3 center, Vector3 size) : this() { this.center = center; extents = size / 2; }
-		public Vector3 size { get { return extents * 2; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
-		public bool Intersects(Bounds b)
+		public Vector3 center { get; private set; }
+		internal Vector3 extents;
+		internal Bounds(Vector3 center, Vector3 size) : this() { this.center = center; extents = size / 2; }
+		internal Vector3 min { get { return center - extents; } }
+		internal Vector3 max { get { return center + extents; } }
+		internal bool Intersects(Bounds b)
 		{
 			Vector3 a0 = min, a1 = max, b0 = b.min, b1 = b.max;
 			return a0.x <= b1.x && b0.x <= a1.x && a0.y <= b1.y && b0.y <= a1.y && a0.z <= b1.z && b0.z <= a1.z;
@@ -36,7 +35,7 @@ namespace UnityEngine
 			hitInfo = new RaycastHit();
 			float t; Vector3 n;
 			if (!enabled || !gameObject.active || !Cast(ray.origin, ray.direction, 0, out t, out n) || t > distance) return false;
-			hitInfo = new RaycastHit { point = ray.GetPoint(t), normal = n, distance = t, collider = this };
+			hitInfo = new RaycastHit { point = ray.GetPoint(t), normal = n, collider = this };
 			return true;
 		}
 
@@ -139,7 +138,7 @@ namespace UnityEngine
 	{
 		public Vector3 center;
 		public float radius = 0.5f, height = 2;
-		public int direction = 1;
+		internal int direction = 1;
 
 		internal override void Seg(out Vector3 a, out Vector3 b, out float r)
 		{
@@ -153,7 +152,8 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
+		internal Vector3 center;
+		public Vector3 size = Vector3.one;
 
 		// World center c, unit axes u and half extents e.
 		void Frame(out Vector3 c, Vector3[] u, float[] e)

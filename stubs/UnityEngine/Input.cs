@@ -24,13 +24,12 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !lastKeys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && lastKeys.Contains(key); }
+		internal static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && lastKeys.Contains(key); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static bool GetButton(string name) { return buttons.Contains(name); }
 		public static bool GetButtonDown(string name) { return buttons.Contains(name) && !lastButtons.Contains(name); }
-		public static bool GetButtonUp(string name) { return !buttons.Contains(name) && lastButtons.Contains(name); }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
 
 		public static bool anyKey { get { return keys.Count > 0 || buttons.Count > 0; } }

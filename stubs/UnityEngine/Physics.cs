@@ -7,18 +7,16 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
+		public Vector3 point { get; internal set; }
+		public Vector3 normal { get; internal set; }
 		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public class Collision
 	{
+		// The other collider.
+		internal readonly Collider collider;
 		internal Collision(Collider c) { collider = c; }
-		public Collider collider { get; private set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public class ControllerColliderHit { }
@@ -26,7 +24,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		int mask;
-		public int value { get { return mask; } set { mask = value; } }
 		public static implicit operator int(LayerMask mask) { return mask.mask; }
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { mask = intVal }; }
 
@@ -48,12 +45,11 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		static readonly Vector3 G = new Vector3(0, -9.81f, 0);
-		public static Vector3 gravity { get; set; } = G;
-		[System.NonSerialized] internal static Dictionary<string, int> layers = new Dictionary<string, int>();
-		[System.NonSerialized] static List<(Collider a, Collider b, bool trigger)> contacts = new List<(Collider, Collider, bool)>();
+		public static Vector3 gravity { get { return new Vector3(0, -9.81f, 0); } }
+		internal static readonly Dictionary<string, int> layers = new Dictionary<string, int>();
+		static List<(Collider a, Collider b, bool trigger)> contacts = new List<(Collider, Collider, bool)>();
 
-		internal static void Reset() { contacts.Clear(); layers.Clear(); gravity = G; }
+		internal static void Reset() { contacts.Clear(); layers.Clear(); }
 
 		static List<Collider> Live()
 		{
@@ -109,7 +105,7 @@ namespace UnityEngine
 				if ((layerMask >> c.gameObject.layer & 1) != 0 && c.Cast(o, d, pad, out t, out n) && t <= distance)
 				{
 					distance = t; any = true;
-					hitInfo = new RaycastHit { point = o + d * t - n * pad, normal = n, distance = t, collider = c };
+					hitInfo = new RaycastHit { point = o + d * t - n * pad, normal = n, collider = c };
 				}
 			return any;
 		}

@@ -3,8 +3,8 @@ namespace UnityEngine
 {
 	public struct Plane
 	{
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
+		Vector3 normal;
+		float distance;
 
 		public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
 		public Plane(Vector3 inNormal, float d) { normal = inNormal.normalized; distance = d; }

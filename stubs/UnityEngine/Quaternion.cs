@@ -5,11 +5,11 @@ namespace UnityEngine
 	{
 		public float x, y, z, w;
 
-		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
 		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		internal static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			axis.Normalize();
 			float h = angle * Mathf.Deg2Rad * 0.5f, s = Mathf.Sin(h);
@@ -21,7 +21,7 @@ namespace UnityEngine
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		}
 
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
+		internal static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
 		public Vector3 eulerAngles
 		{
@@ -57,7 +57,7 @@ namespace UnityEngine
 			return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
 		}
 
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+		internal static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static float Angle(Quaternion a, Quaternion b)
 		{
@@ -65,13 +65,11 @@ namespace UnityEngine
 			return d > 0.999999f ? 0 : Mathf.Acos(d) * 2 * Mathf.Rad2Deg;
 		}
 
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		public static Quaternion LookRotation(Vector3 forward)
 		{
 			Vector3 f = forward.normalized;
 			if (f.sqrMagnitude == 0) return identity;
-			Vector3 r = Vector3.Cross(upwards, f).normalized;
+			Vector3 r = Vector3.Cross(Vector3.up, f).normalized;
 			if (r.sqrMagnitude == 0)
 			{
 				// Looking along the up vector: the shortest turn from forward.
@@ -108,8 +106,6 @@ namespace UnityEngine
 			Quaternion q = new Quaternion(from.x * (1 - t) + to.x * k, from.y * (1 - t) + to.y * k, from.z * (1 - t) + to.z * k, from.w * (1 - t) + to.w * k);
 			return Normalized(q);
 		}
-
-		public static Quaternion Slerp(Quaternion from, Quaternion to, float t) { return SlerpUnclamped(from, to, Mathf.Clamp01(t)); }
 
 		static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
 		{

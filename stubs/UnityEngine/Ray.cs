@@ -3,9 +3,9 @@ namespace UnityEngine
 {
 	public struct Ray
 	{
-		public Vector3 origin { get; set; }
+		public Vector3 origin { get; }
 		Vector3 dir;
-		public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
+		internal Vector3 direction { get { return dir; } }
 
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
 

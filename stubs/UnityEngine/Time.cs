@@ -8,7 +8,7 @@ namespace UnityEngine
 		internal static bool inFixed;
 
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : dt; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float time { get { return (float)(inFixed ? ft : t); } }
 		public static float realtimeSinceStartup { get { return (float)real; } }
 		public static float unscaledDeltaTime { get { return udt; } }
@@ -20,8 +20,7 @@ namespace UnityEngine
 			t = ft = real = 0;
 			dt = udt = 0;
 			inFixed = false;
-			frameCount = 0;
-			fixedDeltaTime = 0.02f;
+			// frameCount keeps counting, as in Unity, so a per-frame cache never sees a frame twice.
 			timeScale = 1;
 		}
 	}

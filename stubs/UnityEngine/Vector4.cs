@@ -6,7 +6,5 @@ namespace UnityEngine
 		public float x, y, z, w;
 
 		public Vector4(float x, float y, float z) { this.x = x; this.y = y; this.z = z; w = 0; }
-
-		public override string ToString() { return "(" + Mathf.F1(x) + ", " + Mathf.F1(y) + ", " + Mathf.F1(z) + ", " + Mathf.F1(w) + ")"; }
 	}
 }
