@@ -34,6 +34,9 @@ public static class Level
 		cam.tag = "MainCamera";
 		cam.transform.rotation = Quaternion.LookRotation(-cam.transform.position);
 		Camera = cam.AddComponent<Camera>();
+		GameObject fader = Make("Fader", cam, cam.transform.position);
+		fader.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+		fader.AddComponent<CameraFader>();
 		GameController = Make("GameController", null, Vector3.zero).AddComponent<GameController>();
 
 		// The HUD: buttons, lives icons and the speech bubble under a GUI camera far off the level.

@@ -29,7 +29,7 @@ public class CursorCamera : MonoBehaviour
             _cursorRotation = Quaternion.LookRotation(_cursorDirection);
 
             var euler = _cursorRotation.eulerAngles;
-            _cursorAngleX = Mathf.Clamp(euler.x, lookMinAngleX, lookMaxAngleX);
+            _cursorAngleX = Mathf.Clamp(euler.x > 180 ? euler.x - 360 : euler.x, lookMinAngleX, lookMaxAngleX);
             _cursorAngleY = euler.y;
         }
     }

@@ -49,8 +49,8 @@ public class EdibleCollector : MonoBehaviour
                     if (kp.Value[i].gameObject.active)
                     {
                         // Stops at the first active item, so each call eats at most one thing.
-                        int value = kp.Value[i].Consume();
-                        return value > 0;
+                        kp.Value[i].Consume();
+                        return true;
                     }
                 }
             }

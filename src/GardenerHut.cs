@@ -9,10 +9,11 @@ public class GardenerHut : MonoBehaviour {
   }
 
   /// <summary>
-  /// This yields one frame and does nothing else. gardenerInHut is never set back to true here.
+  /// This yields one frame, then marks the gardener in the hut.
   /// </summary>
   IEnumerator EnterHut () {
     yield return null;
+    gardenerInHut = true;
   }
 
   public void GardenerEnterHut () {

@@ -202,12 +202,7 @@ public class Mole : Enemy
 			
 			if (!chasingPlayer)
 			{
-				GameObject lastChase = chaseObject;
 				chaseObject = RoamPoint();
-				// If the same roam point comes up again, the request in flight is kept and none is
-				// reissued.
-				if (chaseObject == lastChase)
-					chaseCompleted = false;
 			}
 			
 			// A new navigation request is issued only after the previous one succeeded, failed or

@@ -122,7 +122,7 @@ public class ObjectFactory : MonoBehaviour {
 		// An inactive member counts as free for reuse.
 		inObject = pool[prototypeName].Find(delegate(ObjectFactoryInstance s) {return !s.gameObject.active;});
 		if(inObject == null) {
-			bool isWithinLimits = (prototype.maxCount < pool[prototypeName].Count);
+			bool isWithinLimits = (prototype.maxCount > 0 && prototype.maxCount <= pool[prototypeName].Count);
 
 			// If we do not have a max count or max count behaviour says to ignore max count
 			if(!isWithinLimits || prototype.maxCountBehaviour == MaxCountBehaviour.IgnoreMaxCount) {
@@ -266,7 +266,7 @@ public class ObjectFactory : MonoBehaviour {
 			timedRecyclers.Remove(recycleObject);
 		}
 		ObjectFactoryInstance instance = recycleObject.GetComponent<ObjectFactoryInstance>();
-		if(instance != null && instance.prototype != null && instance.prototype.recycleMessage != string.Empty)
+		if(instance != null && recycleObject.active && instance.prototype != null && instance.prototype.recycleMessage != string.Empty)
 			recycleObject.BroadcastMessage(instance.prototype.recycleMessage);
 		// OnRecycle runs first; an ObjectFactoryInstance reparents to its container there, so the
 		// localPosition reset applies under the container.

@@ -13,12 +13,13 @@ public class SpawnOnce : MonoBehaviour {
 	private bool spawned;
 	
 	/// <summary>
-	/// Only the first successful call has an effect. The immediate path destructs at once, and the
-	/// delayed path sets spawned so repeat calls return early.
+	/// Only the first successful call has an effect: spawned is set before either path spawns, so
+	/// repeat calls return early.
 	/// </summary>
 	public void Spawn() {
 		if(spawned || origional == null)
 			return;
+		spawned = true;
 
 		// Both values must be exactly zero to spawn immediately. Any nonzero delay or variance
 		// goes through the coroutine.
@@ -30,7 +31,6 @@ public class SpawnOnce : MonoBehaviour {
 		} else
 			// Spawn with delay
 			StartCoroutine(WaitAndSpawn(delay + Random.Range(-delayVarience, delayVarience), transform.position, transform.rotation));
-		spawned = true;
 	}
 	
 	IEnumerator WaitAndSpawn(float argDelay, Vector3 argPosition, Quaternion argRotation) {

@@ -1390,6 +1390,7 @@ public class Zennevo : MonoBehaviour {
 						// movement on the spot.
 						if (mc != context && (! mc.autoSwitch || context.exclusive) && ! ContextInterchange.Linked(context,mc))
 						{
+							NavigationClear();
 							SetPosition(this.transform.position);
 							return;
 						}
@@ -1653,7 +1654,7 @@ public class Zennevo : MonoBehaviour {
 	{
 		// CollectorEnemiesWebStun only runs when the cooldown and energy checks pass. If no enemy
 		// is stunned, a web in a tree becomes a descent strand to the ground below.
-		bool webStun = (!webCooldown && Energy > 1 && CollectorEnemiesWebStun());
+		bool webStun = (!webCooldown && Energy >= 1 && CollectorEnemiesWebStun());
 		if (!webStun)
 		{
 			if (Energy < 1)

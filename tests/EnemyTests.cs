@@ -237,7 +237,7 @@ public class EnemyTests
 		EdibleCollector c = Level.Collector;
 		Assert.Contains(c, EdibleCollector.collectors);
 		Assert.True(c.Consumable());
-		c.Consume();
+		Assert.True(c.Consume());
 		Assert.False(Level.Food[0].gameObject.active);
 		Assert.True(Level.Food[1].gameObject.active);
 		Assert.Equal(3f, EdibleContext.RemainingFoodEnergy);
@@ -247,7 +247,7 @@ public class EnemyTests
 		Assert.DoesNotContain(c, EdibleCollector.collectors);
 	}
 
-	[Fact] // Job 25 rules: the mole chasing a reachable player stops for a scream, and a web snares it in place for 5 s before it goes on.
+	[Fact] // Job 25 rules: the mole chasing a reachable player stops for a scream, and a web snares it in place for 5 s before it goes on; when the player walks out of reach it roams on.
 	public void Mole_ScreamStunsAndWebSnaresInPlace()
 	{
 		Scene.Reset();
@@ -264,14 +264,17 @@ public class EnemyTests
 		Scene.Run(6);
 		Assert.Equal(at, m.transform.position);
 		Assert.True(Scene.Until(() => d() < .5f, 2));
-		Z.Energy = 2;
+		Z.Energy = 1;
 		Scene.Press(KeyCode.W);
 		Assert.Equal("webSnare", Clip(m.sprite));
 		at = m.transform.position;
-		Scene.Run(5);
+		Scene.Run(1.5f);
+		Scene.Click(Level.Camera, new Vector3(-1, 0, 3));
+		Scene.Run(3.5f);
 		Assert.Equal("webLoop", Clip(m.sprite));
 		Assert.Equal(at, m.transform.position);
-		Assert.True(Scene.Until(() => d() < .05f, 2));
+		Assert.True(Scene.Until(() => d() < .05f, 4));
+		Assert.True(Scene.Until(() => Near(m.transform.position, new Vector3(2, -.3f, 1)), 6));
 	}
 
 	[Fact] // Job 26 rules: a tree-bound player is attacked after 5 s (not 10); with the gardener out of his hut the bird holds off a round; a missed swoop fails and flies to the other perch.

@@ -18,10 +18,6 @@ public class PlayerTests
 		GameController.difficulty = d;
 		GameController.level = level;
 		Level.Build();
-		GameObject f = Scene.Object("Fader", Level.Camera.gameObject);
-		f.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
-		f.AddComponent<CameraFader>();
-		Scene.Wake();
 	}
 
 	static Mole Mole(Vector3 p)
@@ -322,8 +318,10 @@ public class PlayerTests
 		MotionContext ledge = Level.Context("Ledge", new Vector3(1, 0, -1.5f), new Vector3(0.6f, 0.2f, 0.6f));
 		ledge.autoSwitch = false;
 		Scene.Run(0.2f);
-		Vector3 p = Z.transform.position, top = new Vector3(1, 0.1f, -1.5f);
+		Vector3 top = new Vector3(1, 0.1f, -1.5f);
+		Click(new Vector3(3, 0, 2));
 		Click(top);
+		Vector3 p = Z.transform.position;
 		Scene.Run(1);
 		Assert.True(Near(Z.transform.position, p, 0.001f));
 		ContextInterchange link = Scene.Object("Link").AddComponent<ContextInterchange>();

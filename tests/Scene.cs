@@ -24,6 +24,7 @@ static class Scene
 		GameController.FreePlay = false;
 		GameController.gameWon = false;
 		GameController.loadOnStart = false;
+		CameraFader.Instance = null;
 		Time.timeScale = 1;
 		log = new StringWriter();
 		Console.SetOut(log);

@@ -99,6 +99,9 @@ public class ToolkitObjectTests
 		Assert.Equal("Spawned;OnSpawn;Recycled;", probe.got);
 		Assert.Equal("Container: Spark", go.transform.parent.name);
 		Near(Vector3.zero, go.transform.localPosition);
+		ObjectFactory.RecycleAll("Spark");
+		Assert.Equal("Spawned;OnSpawn;Recycled;", probe.got);
+		Assert.DoesNotContain("no receiver", Scene.Log);
 	}
 
 	[Fact] // Job 32: a registered object spawner places, parents and relabels the registry's object, then removes its own object
@@ -206,7 +209,7 @@ public class ToolkitObjectTests
 		var fp = apple.AddComponent<Probe>();
 		Body("Rock", "Untagged", new Vector3(-1, 0, 0));
 		Scene.Wake();
-		Scene.Run(0.1f);
+		PlayerLoop.Run(0.1f, 0.02f);
 		Assert.Same(apple.GetComponent<SphereCollider>(), Assert.Single(tc.Colliders));
 		Assert.Equal("InApple;", po.got);
 		Assert.Same(fp, Assert.Single(tc.GetOfType<Probe>()));
@@ -247,21 +250,16 @@ public class ToolkitObjectTests
 	public void Factory_MaxCountBehaviours()
 	{
 		Scene.Reset();
-		Factory(Proto(Prefab("Stop"), 0, 1, ObjectFactory.MaxCountBehaviour.StopSpawning), Proto(Prefab("Old"), 0, 1, ObjectFactory.MaxCountBehaviour.RecycleOldest),
-			Proto(Prefab("Young"), 0, 1, ObjectFactory.MaxCountBehaviour.RecycleYoungest), Proto(Prefab("Any"), 0, 1, ObjectFactory.MaxCountBehaviour.IgnoreMaxCount));
+		Factory(Proto(Prefab("Stop"), 0, 2, ObjectFactory.MaxCountBehaviour.StopSpawning), Proto(Prefab("Old"), 0, 2, ObjectFactory.MaxCountBehaviour.RecycleOldest),
+			Proto(Prefab("Young"), 0, 2, ObjectFactory.MaxCountBehaviour.RecycleYoungest), Proto(Prefab("Any"), 0, 2, ObjectFactory.MaxCountBehaviour.IgnoreMaxCount));
 		System.Func<string, List<GameObject>> seq = n => { var l = new List<GameObject>(); for (int i = 0; i < 4; i++) { l.Add(ObjectFactory.Spawn(n)); PlayerLoop.Frame(0.1f); } return l; };
 		var stop = seq("Stop");
-		Assert.Null(stop[3]);
-		Assert.Equal(ObjectFactory.Pool["Stop"].Count, stop.FindAll(g => g != null).Count);
+		Assert.True(stop[1] != null && stop[2] == null && stop[3] == null);
+		Assert.Equal(2, ObjectFactory.Pool["Stop"].Count);
 		var old = seq("Old");
-		int j;
-		for (j = 1; old.IndexOf(old[j]) == j; j++) { }
-		Assert.InRange(j, 1, 2);
-		Assert.Same(old[0], old[j]);
+		Assert.Equal(new[] { old[0], old[1], old[0], old[1] }, old);
 		var young = seq("Young");
-		for (j = 1; young.IndexOf(young[j]) == j; j++) { }
-		Assert.InRange(j, 1, 2);
-		Assert.Same(young[j - 1], young[j]);
+		Assert.Equal(new[] { young[0], young[1], young[1], young[1] }, young);
 		Assert.Equal(4, new HashSet<GameObject>(seq("Any")).Count);
 	}
 
@@ -335,8 +333,9 @@ public class ToolkitObjectTests
 		var sn = n.AddComponent<SpawnOnce>();
 		Scene.Wake();
 		so.Spawn();
+		so.Spawn();
 		sn.Spawn();
-		Assert.NotNull(GameObject.Find("Seed(Clone)"));
+		Assert.Single(Object.FindObjectsOfType(typeof(Probe)));
 		PlayerLoop.Frame(1 / 60f);
 		Assert.Null(s.GetComponent<SpawnOnce>());
 		Assert.True(s != null && s.active);

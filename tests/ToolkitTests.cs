@@ -157,6 +157,7 @@ public class ToolkitTests
 	{
 		Scene.Reset();
 		var cc = Scene.Object("Fly").AddComponent<CursorCamera>();
+		cc.transform.rotation = Quaternion.Euler(-20, 0, 0);
 		Scene.Object("Wall", null, V(0, 0, 3)).AddComponent<BoxCollider>().size = V(40, 40, 0.2f);
 		Scene.Wake();
 		Input.SetAxis("Vertical", 1);
@@ -177,6 +178,7 @@ public class ToolkitTests
 		Input.SetAxis("Mouse ScrollWheel", 0);
 		Scene.Run(2);
 		Near(20, cc.transform.eulerAngles.y, 0.5f);
+		Near(340, cc.transform.eulerAngles.x, 0.5f);
 		Near(p.y + 40 * 8 * F, cc.transform.position.y, 0.05f);
 	}
 
@@ -331,7 +333,7 @@ public class ToolkitTests
 		Assert.False(hut.gardenerInHut);
 		hut.GardenerEnterHut();
 		Scene.Run(0.1f);
-		Assert.False(hut.gardenerInHut);
+		Assert.True(hut.gardenerInHut);
 		path.AddPoint(V(2, 0, 0));
 		path.InsertPoint(V(0.5f, 0, 0), 1);
 		path.RemovePoint(0);

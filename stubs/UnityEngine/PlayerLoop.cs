@@ -14,7 +14,7 @@ namespace UnityEngine
 		internal static readonly List<(Object obj, double at)> destroys = new List<(Object, double)>();
 		internal static bool quit;
 
-		// One frame: input, fixed steps, Start, Update, coroutines, LateUpdate, cameras, OnGUI, destroys and level loads.
+		// One frame: input, Start, fixed steps, Start, Update, coroutines, LateUpdate, cameras, OnGUI, destroys and level loads.
 		public static void Frame(float dt)
 		{
 			Time.frameCount++;
@@ -23,6 +23,7 @@ namespace UnityEngine
 			Time.dt = dt * Time.timeScale;
 			Time.t += Time.dt;
 			Input.BeginFrame();
+			Starts();
 			while (Time.ft + Time.fixedDeltaTime <= Time.t + 1e-9)
 			{
 				Time.ft += Time.fixedDeltaTime;
@@ -31,17 +32,7 @@ namespace UnityEngine
 				Physics.Simulate(Time.fixedDeltaTime);
 				Time.inFixed = false;
 			}
-			while (starts.Count > 0)
-			{
-				MonoBehaviour[] due = starts.ToArray();
-				starts.Clear();
-				foreach (MonoBehaviour mb in due)
-					if (mb.isOn && !mb.started)
-					{
-						mb.started = true;
-						Call(mb, "Start");
-					}
-			}
+			Starts();
 			Each("Update");
 			foreach (Coroutine r in routines.ToArray())
 				if (!r.done && r.frame < Time.frameCount && Ready(r)) Step(r);
@@ -59,6 +50,22 @@ namespace UnityEngine
 			foreach (var d in now) Kill(d.obj);
 			Application.Load();
 			objects.RemoveAll(g => g.destroyed);
+		}
+
+		// Start for scripts enabled since the last call, before their first fixed step and Update.
+		static void Starts()
+		{
+			while (starts.Count > 0)
+			{
+				MonoBehaviour[] due = starts.ToArray();
+				starts.Clear();
+				foreach (MonoBehaviour mb in due)
+					if (mb.isOn && !mb.started)
+					{
+						mb.started = true;
+						Call(mb, "Start");
+					}
+			}
 		}
 
 		// Frames of dt until the seconds have passed or Application.Quit is called.
