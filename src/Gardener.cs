@@ -162,11 +162,11 @@ public class Gardener : Enemy {
     while (EdibleCollector.collectors == null || EdibleCollector.collectors.Count == 0) {
         yield return new WaitForSeconds(.5f);
     }
-    // The loop polls every frame until some collector is consumable again. If none ever becomes
-    // consumable, he stays in the hut indefinitely.
+    // The loop polls every frame until one of his patrol nodes is consumable again. If none ever
+    // becomes consumable, he stays in the hut indefinitely.
     while (true) {
-        foreach (var c in EdibleCollector.collectors) {
-            if (c.Consumable()) {
+        foreach (var node in patrolNodes) {
+            if (node.GetComponent<EdibleCollector>().Consumable()) {
                 goto ok;
             }
             yield return null;
@@ -419,12 +419,11 @@ public class Gardener : Enemy {
         currentPatrolNode = houseNode;
     } else {
         // This steps round the nodes cyclically. A non-consumable node recurses to the next one,
-        // which terminates because the loop above proved at least one collector is consumable.
-        // This assumes that collector is among the patrol nodes.
+        // which terminates because the loop below proves at least one patrol node is consumable.
         currentPatrolNodeGoalIndex = (currentPatrolNodeGoalIndex + 1) % patrolNodes.Length;
         currentPatrolNode = patrolNodes[currentPatrolNodeGoalIndex];
-        foreach (var c in EdibleCollector.collectors) {
-            if (c.Consumable()) {
+        foreach (var node in patrolNodes) {
+            if (node.GetComponent<EdibleCollector>().Consumable()) {
                 goto ok;
             }
         }

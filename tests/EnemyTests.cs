@@ -330,7 +330,7 @@ public class EnemyTests
 		Assert.Equal(at, m.transform.position);
 	}
 
-	[Fact] // Job 28 rules: a scream stops the walking gardener; a player in reach is struck after the wind-up (attack02 × 2/1.5 at Normal); one who steps away during the strike makes him miss into a rebound.
+	[Fact] // Job 28 rules: a scream stops the walking gardener; a player in reach is struck after the wind-up (attack02 × 2/1.5 at Normal); one who steps away during the strike makes him miss into a rebound; with his own nodes empty he goes home and stays in, whatever food lies elsewhere.
 	public void Gardener_StunStrikeAndMiss()
 	{
 		Scene.Reset();
@@ -357,6 +357,11 @@ public class EnemyTests
 		Z.transform.position = new Vector3(-1, 0, -.5f);
 		Assert.True(Scene.Until(() => Clip(g.sprite) == "recRebound", 1));
 		Assert.Equal(1, Z.Lives);
+		// His one node emptied while the level's own bush still holds food: he goes home and stays in.
+		Assert.True(Scene.Until(() => g.InHut && !g.sprite.renderer.enabled, 15));
+		Assert.False(g.patrolNodes[0].GetComponent<EdibleCollector>().Consumable());
+		Assert.True(Level.Collector.Consumable());
+		Assert.False(Scene.Until(() => !g.InHut || g.sprite.renderer.enabled, 12));
 	}
 
 	[Fact] // Job 29 rule: a warning asked for while the frog drums is refused (-1) and leaves the drumming alone; once it is done the warning is given again.
