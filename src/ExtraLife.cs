@@ -36,8 +36,8 @@ public class ExtraLife : MonoBehaviour
             // once.
             if (!renderer.enabled)
                 yield return new WaitForSeconds(Random.Range(180f, 240f));
-            // Lives are capped: no pearl is shown at 5 or more, and the loop checks again after
-            // another wait.
+            // Lives are capped: no pearl is shown at 5 or more; it is hidden, and the loop checks
+            // again after another wait.
             if (Zennevo.Instance.Lives < 5)
             {
                 transform.position = positions[alternate];
@@ -75,6 +75,11 @@ public class ExtraLife : MonoBehaviour
                 // Cycles through the starting spot and then each alternate, with the colour at the
                 // same index.
                 alternate = (alternate + 1) % positions.Count;
+                renderer.enabled = false;
+                collider.enabled = false;
+            }
+            else
+            {
                 renderer.enabled = false;
                 collider.enabled = false;
             }

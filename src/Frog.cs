@@ -69,7 +69,8 @@ public class Frog : MonoBehaviour {
 				yield return new WaitForSeconds(sprite.PlaySafe("eatFly03"));
 				break;
 			}
-			sprite.PlaySafe("idle");
+			// A warning that came during the fly clip keeps its drumming.
+			if(!danger) sprite.PlaySafe("idle");
 			yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 2f));
 		}
 	}

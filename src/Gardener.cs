@@ -214,8 +214,8 @@ public class Gardener : Enemy {
     attacking = true;
     bool chambered = false;
     // The patrol node is captured now, so every exit path sends him back to where he was heading
-    // before the attack. A null currentPatrolNode would throw here.
-    var destPos = currentPatrolNode.transform.position;
+    // before the attack: the spawn point while no patrol node is set yet.
+    var destPos = currentPatrolNode != null ? currentPatrolNode.transform.position : spawnPosition.position;
     if (foundPlayer && CanAttack) {
         chambered = false;
         // The player can step out of reach and come back within the 1.5 s chase window. In that
@@ -266,7 +266,7 @@ public class Gardener : Enemy {
                 }
             }
             performingContextAnimation = true;
-            if (!ZennevoCanBeAttacked) {
+            if (!ZennevoCanBeAttacked || !foundPlayer) {
                 performingContextAnimation = false;
                 navigationAgent.MoveToPosition(destPos, replanInterval);
                 navRequestCompleted = false;
@@ -312,6 +312,9 @@ public class Gardener : Enemy {
   }
 
   IEnumerator PerformContextAction () {
+    if (attacking) {
+        yield break;
+    }
     performingContextAnimation = true;
     if (currentPatrolNode == null) {
         yield return null;
@@ -351,9 +354,9 @@ public class Gardener : Enemy {
     if (inHut) {
         yield break;
     }
-    // destPos is read before the stun because the active request is cancelled. A null
-    // currentPatrolNode would throw here.
-    var destPos = currentPatrolNode.transform.position;
+    // destPos is read before the stun because the active request is cancelled: the spawn point
+    // while no patrol node is set yet.
+    var destPos = currentPatrolNode != null ? currentPatrolNode.transform.position : spawnPosition.position;
     navigationAgent.CancelActiveRequest();
     stunned = true;
     sprite.PlaySafe("sway");
@@ -364,10 +367,10 @@ public class Gardener : Enemy {
   }
 
   private void SpriteDirection(Vector3 velocity) {
-    // Acos of the dot with +Z gives only 0 to 180 degrees, with no side. When x is positive the
-    // angle is mirrored to 360 minus the angle, so the full circle runs counterclockwise from +Z.
+    // Acos of the dot with +Z gives only 0 to 180 degrees, with no side. When x is negative the
+    // angle is mirrored to 360 minus the angle, so the full circle runs clockwise from +Z (+X east).
     var angle = Mathf.Acos(Vector3.Dot(Vector3.forward, velocity.normalized)) * Mathf.Rad2Deg;
-    if (velocity.x > 0) {
+    if (velocity.x < 0) {
         angle = 180 - angle + 180;
     }
     var octant = 45f;

@@ -142,6 +142,7 @@ public class Matsuraru : Enemy {
             StartCoroutine(Turn());
         }
         targetGameObject = null;
+        currentSpeed = speed;
     }
     if (targetGameObject == null) {
         transform.position = Vector3.MoveTowards(transform.position, target, Time.deltaTime * currentSpeed);

@@ -235,6 +235,7 @@ public class Mole : Enemy
 		gotoSleep = false;
 		sleeping = false;
 		eating = false;
+		currentSpeed = speed;
 		
 		StartCoroutine("WebStunned");
 		return true;
@@ -348,6 +349,8 @@ public class Mole : Enemy
 	
 	public override IEnumerator SonicStun()
 	{
+		if (stunned)
+			yield break;
 		stunned = true;
 		
 		Vector3 scale = sprite.scale;

@@ -223,9 +223,8 @@ public class Sekko : Enemy {
 			knots[1] = (transform.position + knots[2])*0.5f;
 			knots[1].y = knots[2].y;
 		}
-		// The perch's depth is replaced with that of the middle knot, so the return flight stays
-		// at the current depth.
-		knots[2].z = knots[1].z;
+		// The middle knot takes the perch's depth, so the return flight lands on the perch.
+		knots[1].z = knots[2].z;
 		
 		path = bbPolyLineUtility.CatmullRomSpline(knots, 5, false);
 		

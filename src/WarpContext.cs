@@ -190,10 +190,10 @@ public class WarpContext : Context {
 			}
 		}
 		
-		if(Input.GetMouseButtonDown(0))
+		if(Input.GetMouseButtonUp(0))
 		{
 			var contactRay = GameController.mainCamera.ScreenPointToRay(Input.mousePosition);
-				// A click on this collider within 1 s of the recorded time counts only when the
+				// A release on this collider within 1 s of the recorded press counts only when the
 				// avatar's contextState equals validContextState. An avatar already inside warps
 				// now; otherwise autoWarp is set.
 				if((Time.time <= down + 1f) && collider.Raycast(contactRay, out info, 1000) && Zennevo.Instance.context.contextState == validContextState)

@@ -419,9 +419,9 @@ public class Zennevo : MonoBehaviour {
 				sprite.Play("idle01");
 			}
 			
-			// GameComplete starts on every Energy assignment made while the ratio is at or above
-			// 1, so each further gain at full energy starts another run.
-			if (NormalizedEnergy >= 1.0f)
+			// GameComplete starts on the first Energy assignment made while the ratio is at or
+			// above 1; further gains at full energy start no other run.
+			if (NormalizedEnergy >= 1.0f && !gameComplete)
 			{
 				StartCoroutine(GameComplete());
 			}
@@ -787,6 +787,7 @@ public class Zennevo : MonoBehaviour {
 		else if (GameController.level == 1 || GameController.level == 2)
 		{
 			GameController.FreePlay = true;
+			gameComplete = true;
 			ControlLock();
 			yield return CameraFader.Instance.FadeOut(1.5f);
 			ControlUnlock();

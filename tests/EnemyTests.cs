@@ -150,7 +150,7 @@ public class EnemyTests
 	{
 		Scene.Reset();
 		Frog f = Build();
-		Vector3 p0 = new Vector3(-3, 1.5f, -.5f), p1 = new Vector3(2, 1.5f, -.5f), end = Z.transform.position + Vector3.up * .1f;
+		Vector3 p0 = new Vector3(-3, 1.5f, -.5f), p1 = new Vector3(2, 1.5f, -1), end = Z.transform.position + Vector3.up * .1f;
 		Gardener(new Vector3(3, 0, 2), 100, new Vector3(3, 0, 3));
 		Sekko s = Sekko(p0, p1);
 		Scene.Wake();
@@ -197,12 +197,15 @@ public class EnemyTests
 		Frog f = Build();
 		Vector3 door = new Vector3(2, 0, 2);
 		Gardener g = Gardener(door, 1, new Vector3(3, 0, 2), new Vector3(3, 0, 3), new Vector3(2, 0, 3));
+		g.east = Level.Library(g.sprite.anim.clips);
 		Scene.Wake();
 		Assert.True(Scene.Until(() => g.InHut && !g.sprite.renderer.enabled, 2));
 		Assert.True(Scene.Until(() => Clip(f.sprite) == "turnToDrum", 3));
 		Assert.True(g.InHut);
 		Assert.True(Scene.Until(() => !g.InHut, 6));
 		Assert.True(g.sprite.renderer.enabled);
+		Assert.True(Scene.Until(() => g.transform.position.x > 2.3f, 3));
+		Assert.Same(g.east, g.sprite.anim);
 		Assert.True(Scene.Until(() => !Level.Food[2].gameObject.active));
 		Assert.True(Near(g.transform.position, g.patrolNodes[0].transform.position));
 		Assert.True(Scene.Until(() => !Level.Food[3].gameObject.active));
@@ -247,7 +250,7 @@ public class EnemyTests
 		Assert.DoesNotContain(c, EdibleCollector.collectors);
 	}
 
-	[Fact] // Job 25 rules: the mole chasing a reachable player stops for a scream, and a web snares it in place for 5 s before it goes on; when the player walks out of reach it roams on.
+	[Fact] // Job 25 rules: the mole chasing a reachable player stops for a scream, and a web during its bite's wind-up snares it in place for 5 s before it goes on; when the player walks out of reach it roams on.
 	public void Mole_ScreamStunsAndWebSnaresInPlace()
 	{
 		Scene.Reset();
@@ -263,9 +266,12 @@ public class EnemyTests
 		Vector3 at = m.transform.position;
 		Scene.Run(6);
 		Assert.Equal(at, m.transform.position);
-		Assert.True(Scene.Until(() => d() < .5f, 2));
+		Z.context = tunnel;
+		Assert.True(Scene.Until(() => m.agent.m_maxSpeed == 0, 2));
 		Z.Energy = 1;
 		Scene.Press(KeyCode.W);
+		Z.context = Level.World;
+		Assert.Equal(m.speed, m.agent.m_maxSpeed);
 		Assert.Equal("webSnare", Clip(m.sprite));
 		at = m.transform.position;
 		Scene.Run(1.5f);
@@ -364,7 +370,28 @@ public class EnemyTests
 		Assert.False(Scene.Until(() => !g.InHut || g.sprite.renderer.enabled, 12));
 	}
 
-	[Fact] // Job 29 rule: a warning asked for while the frog drums is refused (-1) and leaves the drumming alone; once it is done the warning is given again.
+	[Fact] // Job 28 rules: on his first walk home, before any patrol node is set, a scream stuns him and a player in reach is attacked; one who steps off is chased 1.5 s, then he gives up and goes in.
+	public void Gardener_FirstWalkHome()
+	{
+		Scene.Reset();
+		Build();
+		Gardener g = Gardener(new Vector3(2, 0, 2), 100, new Vector3(2, 0, 4));
+		g.transform.position += Vector3.left * 3;
+		Scene.Wake();
+		Scene.Run(.5f);
+		Z.Energy = 4;
+		Scene.Press(KeyCode.Space);
+		Scene.Run(.2f);
+		Assert.Equal("sway", Clip(g.sprite));
+		Assert.True(Scene.Until(() => g.transform.position.x > 0, 10));
+		Z.transform.position = g.transform.position + Vector3.right * .2f;
+		Assert.True(Scene.Until(() => Clip(g.sprite) == "attack01", .2f));
+		Z.transform.position = new Vector3(1, 0, -1.5f);
+		Assert.True(Scene.Until(() => g.InHut, 10));
+		Assert.Equal(2, Z.Lives);
+	}
+
+	[Fact] // Job 29 rule: a warning asked for while the frog eats a fly drums on past the fly clip's end; one asked for while it drums is refused (-1) and leaves the drumming alone; once it is done the warning is given again.
 	public void Frog_RefusesWarningWhileDrumming()
 	{
 		Scene.Reset();
@@ -372,7 +399,9 @@ public class EnemyTests
 		Scene.Wake();
 		Scene.Run(.1f);
 		Frog.DangerApproaching();
-		Scene.Run(1.2f);
+		Scene.Run(.45f);
+		Assert.Equal("turnToDrum", Clip(f.sprite));
+		Scene.Run(.75f);
 		Assert.Equal(-1f, Frog.DangerApproaching());
 		Assert.Equal("startPlayDrum", Clip(f.sprite));
 		Scene.Run(2.6f);

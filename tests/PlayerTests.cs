@@ -225,7 +225,7 @@ public class PlayerTests
 		Assert.True(Loaded("loseScreen_load", 10));
 	}
 
-	[Fact] // Job 21: full energy on level 3 walks to the endgame spot, cocoons, loads the outro; on level 1 raises the level and reloads
+	[Fact] // Job 21: full energy on level 3 walks to the endgame spot, cocoons, loads the outro; on level 1 raises the level once, however often full energy is set, and reloads after the fade
 	public void Job21_LevelComplete()
 	{
 		Begin(GameController.Difficulty.Normal, 3);
@@ -238,6 +238,8 @@ public class PlayerTests
 		Begin();
 		Scene.Run(0.2f);
 		Z.Energy = Z.maxEnergy;
+		Z.Energy = Z.maxEnergy;
+		Assert.False(Scene.Until(() => Level.Zennevo == null, 1));
 		Assert.True(Scene.Until(() => Level.Zennevo == null, 3));
 		Assert.Equal(2, GameController.level);
 		Assert.False(GameController.gameWon);
@@ -371,7 +373,7 @@ public class PlayerTests
 		Assert.Throws<FormatException>(() => Zennevo.InputDeserialize());
 	}
 
-	[Fact] // Fault: lives by difficulty (Easy 3, Hard 1), a pearl adds one, lives clamp to 0..5 and 0 is game over
+	[Fact] // Fault: lives by difficulty (Easy 3, Hard 1), a pearl adds one, none shows at 5, lives clamp to 0..5 and 0 is game over
 	public void Fault_Lives()
 	{
 		Begin(GameController.Difficulty.Easy);
@@ -379,17 +381,22 @@ public class PlayerTests
 		Assert.Equal(3, Z.Lives);
 		Level.Sound("Pearl Appears", 1);
 		Level.Sound("Pearl Collected", 1);
-		GameObject pearl = Scene.Object("Pearl", null, Z.transform.position);
-		pearl.AddComponent<MeshRenderer>();
-		pearl.AddComponent<tk2dSprite>();
-		pearl.AddComponent<SphereCollider>().isTrigger = true;
-		pearl.AddComponent<ExtraLife>();
-		Scene.Wake();
-		Scene.Run(0.2f);
+		Func<Vector3, GameObject> pearl = p =>
+		{
+			GameObject go = Scene.Object("Pearl", null, p);
+			go.AddComponent<MeshRenderer>();
+			go.AddComponent<tk2dSprite>();
+			go.AddComponent<SphereCollider>().isTrigger = true;
+			go.AddComponent<ExtraLife>();
+			Scene.Wake();
+			Scene.Run(0.2f);
+			return go;
+		};
+		Assert.False(pearl(Z.transform.position).renderer.enabled);
 		Assert.Equal(4, Z.Lives);
-		Assert.False(pearl.renderer.enabled);
 		Z.Lives = 9;
 		Assert.Equal(5, Z.Lives);
+		Assert.False(pearl(Z.transform.position + Vector3.right).renderer.enabled);
 		Z.Lives = -2;
 		Assert.Equal(0, Z.Lives);
 		Assert.True(Z.GameOver);
