@@ -23,6 +23,9 @@ public class InitializationMessage : MonoBehaviour {
 		aInitializationMessage.delivery = argDelivery;
 		aInitializationMessage.message = argMessage;
 		aInitializationMessage.messageParameter = argMessageParameter;
+		// On an active object AddComponent has already run Awake and OnEnable, so those events post now.
+		if(argInitialization != bbInitializationEvent.Start && argGameObject.active)
+			aInitializationMessage.PostMessage();
 	}
 	
 	public void PostMessage() {

@@ -40,7 +40,8 @@ public class LevelExclusivity : MonoBehaviour
         {
             return s == null;
         });
-        instances.Add(this);
+        if (!instances.Contains(this))
+            instances.Add(this);
     }
 
     void OnDisable() { }

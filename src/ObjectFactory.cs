@@ -144,8 +144,11 @@ public class ObjectFactory : MonoBehaviour {
 			return null;
 		
 		// The object is deactivated before it is set up, so reactivating it afterwards runs
-		// OnEnable again and refreshes its age.
+		// OnEnable again and refreshes its age. A pending timed recycle of a reused object is
+		// dropped, so it cannot deactivate the new spawn.
 		inObject.gameObject.SetActiveRecursively(false);
+		if(timedRecyclers != null)
+			timedRecyclers.Remove(inObject.gameObject);
 		inObject.transform.parent = prototype.container;
 		return inObject;
 	}

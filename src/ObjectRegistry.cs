@@ -124,7 +124,7 @@ public class ObjectRegistry : ScriptableObject
     {
         ObjectRegister register = FindRegister(argName);
         
-        if (register != null && register.variants != null)
+        if (register != null && register.variants != null && register.variants.Length > 0)
         {
             return (GameObject)Object.Instantiate(register.GetObject().gameObject);
         }
@@ -136,7 +136,7 @@ public class ObjectRegistry : ScriptableObject
     {
         ObjectRegister register = FindRegister(argName);
         
-        if (register != null && register.variants != null)
+        if (register != null && register.variants != null && register.variants.Length > 0)
         {
             ObjectVariant variantInfo = register.GetObject(argVariant);
             
@@ -158,7 +158,7 @@ public class ObjectRegistry : ScriptableObject
     {
         ObjectRegister register = FindRegister(argName);
         
-        if (register != null && register.variants != null)
+        if (register != null && register.variants != null && register.variants.Length > 0)
         {
             GameObject gameObject = register.GetObject().gameObject;
             
@@ -173,7 +173,7 @@ public class ObjectRegistry : ScriptableObject
     {           
         ObjectRegister register = FindRegister(argName);
         
-        if (register != null && register.variants != null)
+        if (register != null && register.variants != null && register.variants.Length > 0)
         {
             return (GameObject)Object.Instantiate(register.GetObject().gameObject, argPosition, argRotation);
         }
@@ -185,7 +185,7 @@ public class ObjectRegistry : ScriptableObject
     {   
         ObjectRegister register = FindRegister(argName);
         
-        if (register != null && register.variants != null)
+        if (register != null && register.variants != null && register.variants.Length > 0)
         {
             GameObject gameObject = (GameObject)Object.Instantiate(register.GetObject().gameObject, argPosition, argRotation);
             
@@ -205,7 +205,7 @@ public class ObjectRegistry : ScriptableObject
     {   
         ObjectRegister register = FindRegister(argName);
         
-        if (register != null && register.variants != null)
+        if (register != null && register.variants != null && register.variants.Length > 0)
         {
             GameObject gameObject = (GameObject)Object.Instantiate(register.GetObject().gameObject, argPosition, argRotation);
             
@@ -259,9 +259,9 @@ public class ObjectRegistry : ScriptableObject
     void HashRegister()
     {
         // && binds tighter than ||. It skips the rebuild when registers is null, or when a hash
-        // exists whose count differs from the register count. Otherwise the hash is rebuilt from
-        // scratch.
-        if (_registers != null && _registers.Count != registers.Length ||
+        // exists whose count matches the register count. Otherwise the hash is rebuilt from
+        // scratch, so a resized array or a duplicate name is hashed again.
+        if (_registers != null && _registers.Count == registers.Length ||
             registers == null)
         {
             return;

@@ -32,14 +32,14 @@ public class bbMessageUtility {
                     if (!Application.isPlaying)
                     {
                         Debug.LogWarning("Can't Start Coroutines while not !isPlaying", gameObject);
-                        // This return stops the whole broadcast, so later components receive
-                        // nothing.
-                        return;
+                        // Only this component is skipped; later components still receive it.
+                        continue;
                     }
                     var behaviour = (MonoBehaviour)component;
-                    // StartCoroutine by name takes no parameters here, so the supplied parameters
-                    // are not passed to coroutines.
-                    behaviour.StartCoroutine(message);
+                    // StartCoroutine by name takes no parameters, so with parameters the iterator
+                    // is made by the call itself and then started.
+                    if (parameters == null) behaviour.StartCoroutine(message);
+                    else behaviour.StartCoroutine((IEnumerator)method.Invoke(component, parameters));
                 }
                 else
                 {
@@ -75,10 +75,11 @@ public class bbMessageUtility {
                     if (!Application.isPlaying)
                     {
                         Debug.LogWarning("Can't Start Coroutines while not !isPlaying", gameObject);
-                        return;
+                        continue;
                     }
                     var behaviour = (MonoBehaviour)argComponent;
-                    behaviour.StartCoroutine(message);
+                    if (parameters == null) behaviour.StartCoroutine(message);
+                    else behaviour.StartCoroutine((IEnumerator)method.Invoke(argComponent, parameters));
                 }
                 else
                 {

@@ -31,12 +31,12 @@ public class ToolkitObjectTests
 	static void Factory(params ObjectFactory.ObjectFactoryPrototype[] ps) { Scene.Object("Factory").AddComponent<ObjectFactory>().factoryPrototypes = ps; Scene.Wake(); }
 
 	// A registry asset as a new run loads it: the static instance not yet set, its fields, then OnEnable (Instantiate).
-	static void Registry(params ObjectRegistry.ObjectRegister[] rs)
+	static ObjectRegistry Registry(params ObjectRegistry.ObjectRegister[] rs)
 	{
 		var t = ScriptableObject.CreateInstance<ObjectRegistry>();
 		t.registers = rs;
 		typeof(ObjectRegistry).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Object.Instantiate(t);
+		return (ObjectRegistry)Object.Instantiate(t);
 	}
 
 	static ObjectRegistry.ObjectRegister Reg(string name, string msg, params GameObject[] gs)
@@ -153,7 +153,7 @@ public class ToolkitObjectTests
 		Assert.True(s == null);
 	}
 
-	[Fact] // Job 34: initialization messages post at Awake (with parameter) and at Start (added by the four-argument Add), then remove themselves
+	[Fact] // Job 34: initialization messages post at Awake (with parameter; also when added by Add) and at Start (added by the four-argument Add), then remove themselves
 	public void Job34_InitializationMessagesPostOnce()
 	{
 		Scene.Reset();
@@ -167,8 +167,9 @@ public class ToolkitObjectTests
 		kid.transform.parent = b.transform;
 		var pk = kid.AddComponent<Probe>();
 		InitializationMessage.Add(b, bbInitializationEvent.Start, bbMessageDelivery.BroadcastMessage, "Hit");
+		InitializationMessage.Add(b, bbInitializationEvent.Awake, bbMessageDelivery.BroadcastMessage, "Ping", "Y");
 		Scene.Run(0.1f);
-		Assert.Equal("Hit;", pk.got);
+		Assert.Equal("PingY;Hit;", pk.got);
 		Assert.Equal("PingX;", pa.got);
 		Assert.Null(a.GetComponent<InitializationMessage>());
 		Assert.Null(b.GetComponent<InitializationMessage>());
@@ -288,6 +289,30 @@ public class ToolkitObjectTests
 		ObjectFactory.RecycleAll("Dart");
 		Assert.False(b.active);
 		Assert.Null(ObjectFactory.Spawn("Nope"));
+	}
+
+	[Fact] // Faults: an object taken back at the pool's limit drops its pending timed recycle
+	public void Factory_ReuseAtLimitDropsTimedRecycle()
+	{
+		Scene.Reset();
+		Factory(Proto(Prefab("Mote"), 0, 1, ObjectFactory.MaxCountBehaviour.RecycleOldest));
+		var a = ObjectFactory.Spawn("Mote");
+		ObjectFactory.Recycle(a, 0.5f);
+		Scene.Run(0.1f);
+		Assert.Same(a, ObjectFactory.Spawn("Mote"));
+		Scene.Run(0.6f);
+		Assert.True(a.active);
+	}
+
+	[Fact] // Faults: registry finds a register added after the hash was built; a register with no variants spawns nothing
+	public void Registry_GrownAndEmptyRegisters()
+	{
+		Scene.Reset();
+		var r = Registry(Reg("A", "", Prefab("A")), Reg("Empty", ""));
+		Assert.Null(ObjectRegistry.Spawn("Empty"));
+		Assert.Null(ObjectRegistry.Spawn("Empty", 0));
+		r.registers = new[] { r.registers[0], r.registers[1], Reg("B", "", Prefab("B")) };
+		Assert.Equal("B(Clone)", ObjectRegistry.Spawn("B").name);
 	}
 
 	[Fact] // Faults: registry variant choice (random, clamped), variant message payload, unknown name, force and torque, precache
