@@ -140,6 +140,7 @@ public class Buoyancy : MonoBehaviour
 		// Slice off the spherical cap
         float sliceHeight = waterLevel - floatingPoint.y + radius;
 		
+		_surfaceWater = 0.0f;
         // Fully above water, no buoyancy or drag is applied. The gravity step above has already
         // run.
         if (sliceHeight <= 0)
@@ -147,7 +148,6 @@ public class Buoyancy : MonoBehaviour
 			return;
         }
 			
-		_surfaceWater = 0.0f;
 		float immersedVolume = 0.0f;
 		
 		// This is the heart of the floating math

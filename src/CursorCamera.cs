@@ -25,7 +25,7 @@ public class CursorCamera : MonoBehaviour
         get { return _cursorDirection; }
         set
         {
-            _cursorDirection = transform.forward;
+            _cursorDirection = value;
             _cursorRotation = Quaternion.LookRotation(_cursorDirection);
 
             var euler = _cursorRotation.eulerAngles;
@@ -160,8 +160,8 @@ public class CursorCamera : MonoBehaviour
             _heightAccum -= moveDirection.y;
         }
 
-        // Height was already scaled per frame above, and here it is also scaled by
+        // Height was already scaled per frame above, so only the flat move is scaled by
         // speed*deltaTime.
-        Move(moveDirection*(speed*Time.deltaTime));
+        Move(new Vector3(moveDirection.x*speed*Time.deltaTime, moveDirection.y, moveDirection.z*speed*Time.deltaTime));
     }
 }

@@ -60,7 +60,7 @@ public class Flex : MonoBehaviour {
 			
 			if (meshFilter != null)
 			{
-				mesh = meshFilter.mesh = (Mesh)GameObject.Instantiate(meshFilter.mesh);
+				mesh = meshFilter.mesh = (Mesh)GameObject.Instantiate(meshFilter.sharedMesh);
 			}
 			else
 			{

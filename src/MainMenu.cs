@@ -519,13 +519,19 @@ public class MainMenu : UnityEngine.MonoBehaviour
 
 	private void ControlsDefaultSettings(GuiItem item)
 	{
-		// The loop is bounded by the binding count while indexing keyLines and tagiInputDefinition
-		// by position, so it relies on all three having the same order and length.
+		// The loop is bounded by the binding count while indexing keyLines by position; each line
+		// takes the defaults of the definition with its name, and a line no longer defined keeps
+		// its keys.
 		for (int i = 0; i < Zennevo.tagiInput.Count; i++)
 		{
 			MainMenu.ControlsItem.KeyLine keyLine = this.controlsMenu.keyLines[i];
-			keyLine.input.code = this.controlsMenu.tagiInputDefinition[i].defaultCode;
-			keyLine.input.codeAlt = this.controlsMenu.tagiInputDefinition[i].defaultCodeAlt;
+			Zennevo.TagiInput definition = System.Array.Find(this.controlsMenu.tagiInputDefinition, d => d.name == keyLine.input.name);
+			if (definition == null)
+			{
+				continue;
+			}
+			keyLine.input.code = definition.defaultCode;
+			keyLine.input.codeAlt = definition.defaultCodeAlt;
 			keyLine.key.text = keyLine.input.code.ToString("f");
 			keyLine.altKey.text = keyLine.input.codeAlt.ToString("f");
 		}

@@ -58,6 +58,7 @@ public class PinchCameraZoom : MonoBehaviour
             Vector2 p0_pos = zero;
             Vector2 p1_pos = zero;
             if (Input.touchCount > 1) {
+                pinching = true;
                 Touch p0 = Input.touches [0];
                 Touch p1 = Input.touches [1];
                 p0_pos = p0.position;

@@ -28,8 +28,8 @@ public class bbAudioUtility {
 	public static void PlayOnceAudioClip( AudioClip argClip, Vector3 argPosition, float argVolume, float argPitch )  {
 
 		AudioSource source = PlayAudioClip( argClip, argPosition, argVolume, argPitch );
-		// The 0.15 second margin lets playback finish before the object is destroyed; pitch is not
-		// taken into account, so a pitch below 1 can cut the clip short.
-		Object.Destroy( source.gameObject, argClip.length + 0.15f );
+		// The 0.15 second margin lets playback finish before the object is destroyed; the clip lasts
+		// its length divided by the pitch, so a pitch below 1 plays longer.
+		Object.Destroy( source.gameObject, argClip.length / Mathf.Abs( argPitch ) + 0.15f );
 	}
 }

@@ -378,9 +378,9 @@ public static class bbGeometryUtility {
     public static float SqrDistanceLineSegmentPoint(Vector3 argA1, Vector3 argA2, Vector3 argPoint) {
         var lineDirection = argA2 - argA1;
         var sqrDirection = lineDirection.sqrMagnitude;
-        // A zero-length segment returns 0 instead of the squared distance to its point.
+        // A zero-length segment returns the squared distance to its point.
         if (bbMath.IsZero(sqrDirection))
-            return 0;
+            return (argPoint - argA1).sqrMagnitude;
         // Clamping mu to 0..1 keeps the closest point on the segment rather than the infinite
         // line.
         var mu = Mathf.Clamp(Vector3.Dot(lineDirection, argPoint - argA1) / sqrDirection, 0, 1);
@@ -422,7 +422,7 @@ public static class bbGeometryUtility {
             return 0;
         if (argVector.z != 0) {
                 // Negative atan2 results are shifted by 360 so the angle falls in 0..360.
-                return argVector.y >= 0 ? Mathf.Atan2(argVector.y, argVector.z) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.y, argVector.z) * Mathf.Rad2Deg;
+                return Mathf.Atan2(argVector.y, argVector.z) >= 0 ? Mathf.Atan2(argVector.y, argVector.z) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.y, argVector.z) * Mathf.Rad2Deg;
         }
         return argVector.y > 0 ? 90f : 270f;
     }
@@ -434,7 +434,7 @@ public static class bbGeometryUtility {
         if (argVector.x == 0 && argVector.z == 0)
             return 0;
         if (argVector.z != 0) {
-            return argVector.x >= 0 ? Mathf.Atan2(argVector.x, argVector.z) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.x, argVector.z) * Mathf.Rad2Deg;
+            return Mathf.Atan2(argVector.x, argVector.z) >= 0 ? Mathf.Atan2(argVector.x, argVector.z) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.x, argVector.z) * Mathf.Rad2Deg;
         }
         return argVector.x > 0 ? 90f : 270f;
     }
@@ -446,7 +446,7 @@ public static class bbGeometryUtility {
         if (argVector.x == 0 && argVector.y == 0)
             return 0;
         if (argVector.y != 0) {
-            return argVector.x >= 0 ? Mathf.Atan2(argVector.x, argVector.y) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.x, argVector.y) * Mathf.Rad2Deg;
+            return Mathf.Atan2(argVector.x, argVector.y) >= 0 ? Mathf.Atan2(argVector.x, argVector.y) * Mathf.Rad2Deg : 360f + Mathf.Atan2(argVector.x, argVector.y) * Mathf.Rad2Deg;
         }
         return argVector.x > 0 ? 90f : 270f;
     }

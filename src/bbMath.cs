@@ -70,7 +70,7 @@ public class bbMath {
             return result;
         }
         result *= argDeltaTime / argDuration;
-        argValue = WrapAngle(argValue - result);
+        argValue -= result;
         argDuration -= argDeltaTime;
         return result;
     }

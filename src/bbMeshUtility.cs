@@ -60,6 +60,9 @@ public class bbMeshUtility {
 
             // solve for d (1 / uv determinant)
             d = 1 / (s1 * t2 - s2 * t1);
+            // Degenerate UVs give no tangent direction, so the triangle adds nothing.
+            if (float.IsInfinity(d))
+                continue;
 
             tanAVector = new Vector3((t2 * x1 - t1 * x2) * d, (t2 * y1 - t1 * y2) * d, (t2 * z1 - t1 * z2) * d);
             tanBVector = new Vector3((s1 * x2 - s2 * x1) * d, (s1 * y2 - s2 * y1) * d, (s1 * z2 - s2 * z1) * d);

@@ -220,6 +220,18 @@ public class MenuTests
 		Assert.True(Shown(m.mainMenu));
 	}
 
+	[Fact] // Fault (issue mend): Defaults finds each saved binding's definition by name, whatever the saved order or an entry no longer defined.
+	public void Controls_DefaultsByName()
+	{
+		Scene.Reset();
+		PlayerPrefs.SetString("GameControls", "Old:1-2\nWeb:0-0\nScream:0-0\n");
+		Build();
+		Go(m.mainMenu.optionsButton);
+		Go(m.optionsMenu.controlsButton);
+		Go(m.controlsMenu.defaultSettings);
+		Assert.Equal("Old:1-2\nWeb:119-101\nScream:115-0\n", PlayerPrefs.GetString("GameControls"));
+	}
+
 	[Fact] // Job 5: Help shows the platform page, Next/Previous toggle the buttons page, Back returns.
 	public void Job05_Help()
 	{

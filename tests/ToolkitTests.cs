@@ -179,7 +179,7 @@ public class ToolkitTests
 		Scene.Run(2);
 		Near(20, cc.transform.eulerAngles.y, 0.5f);
 		Near(340, cc.transform.eulerAngles.x, 0.5f);
-		Near(p.y + 40 * 8 * F, cc.transform.position.y, 0.05f);
+		Near(p.y + 40, cc.transform.position.y, 0.05f);
 	}
 
 	[Fact] // Job 42: Letterbox bars with a background camera; ObliqueProjection matrix; CameraFog only while its camera renders
@@ -424,6 +424,7 @@ public class ToolkitTests
 		Near(V(1, 2, 1), bbGeometryUtility.ProjectPointOnPlane(V(1, 5, 1), V(0, 2, 0), 4));
 		Near(V(1, 1, 0), bbGeometryUtility.Reflect(V(1, -1, 0), Vector3.up));
 		Near(4, bbGeometryUtility.SqrDistanceLineSegmentPoint(Vector3.zero, V(2, 0, 0), V(4, 0, 0)));
+		Near(25, bbGeometryUtility.SqrDistanceLineSegmentPoint(V(1, 1, 0), V(1, 1, 0), V(4, 5, 0)));
 		Near(V(2, 0, 0), bbGeometryUtility.FromEulerAngleY(90, 2));
 		Near(V(-45, 90, 0), bbGeometryUtility.ToEulerAngles(V(1, 1, 0)));
 		var t = Scene.Object("T", null, V(1, 0, 0)).transform;
@@ -434,6 +435,10 @@ public class ToolkitTests
 		Near(7.5f, v); Near(1.5f, d);
 		Near(7.5f, bbMath.Slice(ref v, ref d, 2));
 		Assert.Equal(0, d);
+		v = -90; d = 2;
+		Near(-22.5f, bbMath.SliceAngle(ref v, ref d, 0.5f));
+		Near(-22.5f, bbMath.SliceAngle(ref v, ref d, 0.5f));
+		Near(-45, v);
 		Assert.Equal(330, bbMath.WrapAngle(-30));
 		Assert.Equal(280, bbMath.WrapAngle(1000));
 		Assert.Equal(-1, bbMath.SignOrZero(-0.5f));
@@ -548,7 +553,8 @@ public class ToolkitTests
 		Near(225, bbGeometryUtility.ToEulerAngleY(V(-1, 0, -1)));
 		Near(315, bbGeometryUtility.ToEulerAngleX(V(0, -1, 1)));
 		Assert.Equal(270, bbGeometryUtility.ToEulerAngleY(Vector3.left));
-		foreach (var v in new[] { Vector3.back, V(5, 0, -2), V(0, 3, -1), V(-2, 0, -0.5f), V(0, -2, -3) })
+		Assert.Equal(180, bbGeometryUtility.ToEulerAngleZ(-Vector3.up));
+		foreach (var v in new[] { -Vector3.forward, Vector3.back, V(5, 0, -2), V(0, 3, -1), V(-2, 0, -0.5f), V(0, -2, -3) })
 		{
 			Assert.InRange(bbGeometryUtility.ToEulerAngleX(v), 0, 360);
 			Assert.InRange(bbGeometryUtility.ToEulerAngleY(v), 0, 360);
